@@ -1,10 +1,7 @@
 using Autodesk.AdvanceSteel.ASSettings;
 using Autodesk.AdvanceSteel.CADLink.Database;
-using Autodesk.AdvanceSteel.Connection;
 using Autodesk.AdvanceSteel.DocumentManagement;
 using Autodesk.AdvanceSteel.Geometry;
-using Autodesk.AdvanceSteel.Modelling;
-using Autodesk.AdvanceSteel.Nodes.Macros;
 using Autodesk.Revit.UI;
 using System;
 using System.Collections.Generic;
@@ -17,15 +14,8 @@ using PF = PropertiesFramework;
 using System.Windows.Controls;
 using Autodesk.AdvanceSteel.ASSettings;
 using ASControls;
-using ASRepository;
 using Autodesk.AdvanceSteel.CADLink.Database;
-using Autodesk.AdvanceSteel.Connection;
-using Autodesk.AdvanceSteel.Connection.Macros;
 using Autodesk.AdvanceSteel.Geometry;
-using Autodesk.AdvanceSteel.Modelling;
-using Autodesk.AdvanceSteel.Nodes;
-using Autodesk.AdvanceSteel.Nodes.Macros;
-using DotNetRoots.Advance3D.Connections;
 using Autodesk.Revit.DB;
 using System.Data;
 

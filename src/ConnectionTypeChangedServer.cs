@@ -12,10 +12,6 @@ using Microsoft.Win32;
 
 using Autodesk.AdvanceSteel.SteelConnections;
 using RvtSteelConnectionsDB;
-using ASObjectsMgd;
-using ASObjects.Internal;
-using ASGeomConversions;
-using ASGeometryMgd;
 using static RvtSteelConnectionsUI.SteelConnectionPagesHandler;
 using static RvtSteelConnectionsUI.ConnectionTypeChangedServer;
 

@@ -1,22 +1,17 @@
 using Autodesk.AdvanceSteel.CADLink.Database;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.IFC;
 using Autodesk.Revit.UI;
 using Autodesk.AdvanceSteel;
 using Autodesk.AdvanceSteel.CADLink.Database;
-using Autodesk.AdvanceSteel.Conversions;
 using Autodesk.AdvanceSteel.CADAccess;
 using Autodesk.AdvanceSteel.DocumentManagement;
 using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.AdvanceSteel.ConstructionTypes;
-using Autodesk.Revit.Exceptions;
 using System.Windows;
 using RvtSteelConnectionsUI;
 using Autodesk.Revit.DB.Steel;
-using Autodesk.AdvanceSteel.CADAccess.Core;
 using RvtDwgAddon;
-using Autodesk.Revit.Utility;
 
 namespace RvtSteelConnectionsUI
 {

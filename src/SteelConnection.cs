@@ -14,6 +14,7 @@ using Autodesk.Revit.UI;
 using RvtSteelConnectionsUI.Commands;
 
 using RvtDwgAddon;
+using RvtSteelConnectionsDB;
 using UIFramework;
 using UIFrameworkServices;
 
@@ -191,6 +192,24 @@ namespace RvtSteelConnectionsUI
                     // do nothing, it means server somehow not redestered correctly by revit
                 }
             }
+
+            // The connection-type-changed server is registered on its own service the same way.
+            IExternalServer typeChangedServer = new ConnectionTypeChangedServer();
+            var typeChangedService = ExternalServiceRegistry.GetService(typeChangedServer.GetServiceId()) as SingleServerService;
+            if (typeChangedService != null)
+            {
+                try
+                {
+                    typeChangedService.AddServer(typeChangedServer);
+                    typeChangedService.SetActiveServer(typeChangedServer.GetServerId());
+                }
+                catch (System.Exception e)
+                {
+                }
+            }
+
+            // The host asks this provider which connection types fit a connection's members.
+            Autodesk.Revit.DB.Structure.StructuralConnectionsProviders.Register(new StructuralConnectionsProvider());
 
             return (Result.Succeeded);
         }

@@ -56,6 +56,20 @@ namespace RvtSteelConnectionsUI
       _requestIds = new List<RequestChangeInfo>();
     }
 
+    /// <summary>
+    /// For a connection picked in the host: its engine uid comes from the bridge's link.
+    /// </summary>
+    public SteelConnectionPagesHandler(Document document, StructuralConnectionHandler connection, Autodesk.AdvanceSteel.SteelConnections.ASConnectionCreator helper)
+      : this(document, GetConnectionUid(document, connection.Id), connection.Id)
+    {
+    }
+
+    static Guid GetConnectionUid(Document document, ElementId connectionId)
+    {
+      SteelAttDocument attachments = SteelModelManager.Instance.GetAttachments(document);
+      return attachments != null ? attachments.RevitLink.GetExtUniqueId(connectionId) : Guid.Empty;
+    }
+
     internal Guid ModelessID { get; set; }
     internal ModelessUIManager ModelessUIManager {  get;  set; }
 
@@ -153,6 +167,25 @@ namespace RvtSteelConnectionsUI
         if (attachments != null)
           attachments.ConnectionBeingEditedNow = Guid.Empty;
       }
+    }
+
+    /// <summary>
+    /// Shows the same dialog modally and, once it closes, records the connection's parameters in
+    /// the journal.
+    /// </summary>
+    public void DisplayConnectionPages(Journaling journaling)
+    {
+      using (CreateConnectionPagesScope CreateConnectionPagesScopeObj = new CreateConnectionPagesScope())
+      {
+        MaterialRepositoryContext.Instance.BuildRepository();
+        _jointDialog = new JointDialog(this, _doc);
+      }
+
+      if (_jointDialog.IsValid)
+        _jointDialog.ShowDialog();
+
+      CloseDialog();
+      journaling.WriteJournal(_doc, Connection);
     }
 
     internal void UpdateParameters(RequestChangeInfo rci)
