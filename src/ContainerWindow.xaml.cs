@@ -82,9 +82,10 @@ namespace RvtSteelConnectionsUI
                 if (_Buttons.Count > 0)
                 {
                     Button pageBtn = _Buttons[0];
-                    // ActualWidth is still 0 here because layout has not run, so the column ends
-                    // up 50 wide.
-                    gcLeftColumn.Width = new GridLength(pageBtn.ActualWidth + 50);
+                    // Layout has not run yet, so the button is measured first and its desired width
+                    // is used; ActualWidth would still be 0.
+                    pageBtn.Measure(new Size(double.PositiveInfinity, double.PositiveInfinity));
+                    gcLeftColumn.Width = new GridLength(pageBtn.DesiredSize.Width + 50);
                     ActivatePage(pageBtn);
                 }
             }

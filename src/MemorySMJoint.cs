@@ -286,19 +286,24 @@ namespace RvtSteelConnectionsUI
             Effort effort = null;
             foreach (NodeData nd in _nodesData)
             {
-                // The index is checked against each NodeData's own list, not the summed length.
-                // Only the first NodeData with enough sets is used, so an index valid only for the
-                // total count returns null.
-                if (nd.Results.ContainsKey(nodeId) && nd.Results[nodeId] != null && nd.Results[nodeId].Count > effortSetIndex)
+                // The index walks the NodeData lists in the order GetNodeEffortSetsLengthAtId sums
+                // them. For example, with 3 sets in one and 2 in another, 3 and 4 are the second's
+                // 0 and 1.
+                if (nd.Results.ContainsKey(nodeId) && nd.Results[nodeId] != null)
                 {
-                    // The node must also be listed as a driver with a matching end entry.
-                    // Otherwise this NodeData is skipped and the search goes on.
+                    if (effortSetIndex >= nd.Results[nodeId].Count)
+                    {
+                        effortSetIndex -= nd.Results[nodeId].Count;
+                        continue;
+                    }
+                    // The node must also be listed as a driver with a matching end entry; without
+                    // one the set has no end to read, and null is returned.
                     int index = nd.Drivers.IndexOf(nodeId);
                     if (index > -1 && nd.NodeEnd.Count > index)
                     {
                         effort = NodeData.GetEffort(nd.Results[nodeId][effortSetIndex], nd.NodeEnd[index]);
-                        break;
                     }
+                    break;
                 }
             }
             return effort;

@@ -102,11 +102,19 @@ namespace RvtSteelConnectionsUI
             Unit.eUnitsPrecision prec = (Unit.eUnitsPrecision)intPrec;
 
             // The display unit selects the engine unit through the map the caller passed in, so
-            // section modulus and volume can resolve the same cubic unit differently.
-            found = unitsMap.TryGetValue(unitRevit.DisplayUnits, out unit);
+            // section modulus and volume can resolve the same cubic unit differently. A lookup that
+            // misses keeps the row's default unit, and likewise below for representation and precision.
+            Unit.eSystemUnits foundUnit;
+            Unit.eSystemRepresentation foundRepr;
+            Unit.eUnitsPrecision foundPrec;
+            found = unitsMap.TryGetValue(unitRevit.DisplayUnits, out foundUnit);
+            if (found)
+                unit = foundUnit;
 
             // Representation always comes from the shared map, whichever unit map was passed in.
-            found = m_SystRepr.TryGetValue(unitRevit.DisplayUnits, out repr);
+            found = m_SystRepr.TryGetValue(unitRevit.DisplayUnits, out foundRepr);
+            if (found)
+                repr = foundRepr;
 
             Dictionary<int, Unit.eUnitsPrecision> precMap;
             // Display units with no precision table keep the precision passed in through unitAS,
@@ -120,10 +128,11 @@ namespace RvtSteelConnectionsUI
                     // stored as 1/96 ft, and 1 / (1/96 * 12) = 8, which gives
                     // kDistanceArchitectural000. The cast truncates toward zero, so the key must
                     // match a table key exactly.
-                    precMap.TryGetValue((int)((1 / (unitRevit.Accuracy * 12))), out prec);
+                    if (precMap.TryGetValue((int)((1 / (unitRevit.Accuracy * 12))), out foundPrec))
+                        prec = foundPrec;
                 }
-                else
-                    precMap.TryGetValue((int)((1 / unitRevit.Accuracy)), out prec);
+                else if (precMap.TryGetValue((int)((1 / unitRevit.Accuracy)), out foundPrec))
+                    prec = foundPrec;
             }
             // The keys are written back into the same Unit, so the caller reads the result through
             // the ref parameter.
