@@ -111,28 +111,32 @@ namespace Autodesk.AdvanceSteel.SteelConnections
         internal string MemberKinds { get; set; }
     }
 
-    /// <summary>The connection types of the rule database.</summary>
+    /// <summary>The connection types of the rule database, read once; every lookup hands out the same items.</summary>
     public static class ConnectionTypesContainer
     {
+        static Dictionary<string, PaletteItem> _types;
+
         /// <summary>Every type, by its run name in lower case.</summary>
         public static Dictionary<string, PaletteItem> GetStructuralConnectionTypes()
         {
-            return DatabaseAccess.Query(eDatabase.ASRuleBook, "select * from ConnectionTypes order by ID").AsEnumerable()
-                .Select(r => new PaletteItem
-                {
-                    TypeId = new Guid(r["TypeId"].ToString()),
-                    RunName = r["RunName"].ToString(),
-                    Description = r["Description"].ToString(),
-                    PreviewText = r["PreviewText"].ToString(),
-                    CategoryName = r["Category"].ToString(),
-                    CategoryImage = r["CategoryImage"].ToString(),
-                    Command = r["Command"].ToString(),
-                    Images = new List<string> { r["Image"].ToString() },
-                    PreviewImages = new List<string> { r["PreviewImage"].ToString() },
-                    MemberCount = Convert.ToInt32(r["Members"]),
-                    MemberKinds = r["MemberKinds"] as string,
-                })
-                .ToDictionary(p => p.RunName.ToLower());
+            if (_types == null)
+                _types = DatabaseAccess.Query(eDatabase.ASRuleBook, "select * from ConnectionTypes order by ID").AsEnumerable()
+                    .Select(r => new PaletteItem
+                    {
+                        TypeId = new Guid(r["TypeId"].ToString()),
+                        RunName = r["RunName"].ToString(),
+                        Description = r["Description"].ToString(),
+                        PreviewText = r["PreviewText"].ToString(),
+                        CategoryName = r["Category"].ToString(),
+                        CategoryImage = r["CategoryImage"].ToString(),
+                        Command = r["Command"].ToString(),
+                        Images = new List<string> { r["Image"].ToString() },
+                        PreviewImages = new List<string> { r["PreviewImage"].ToString() },
+                        MemberCount = Convert.ToInt32(r["Members"]),
+                        MemberKinds = r["MemberKinds"] as string,
+                    })
+                    .ToDictionary(p => p.RunName.ToLower());
+            return new Dictionary<string, PaletteItem>(_types);
         }
 
         public static PaletteItem GetStructuralConnectionData(string runName)
