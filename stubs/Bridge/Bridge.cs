@@ -106,7 +106,7 @@ namespace RvtDwgAddon
         public Guid ConnectionBeingEditedNow { get; set; }
 
         /// <summary>Changes made from the connection dialog, which the next sync leaves alone.</summary>
-        public IList<ChangesFromRvt.ChangeInfo> RegisteredChanges { get; private set; }
+        internal IList<ChangesFromRvt.ChangeInfo> RegisteredChanges { get; private set; }
 
         /// <summary>The host element changed; the steel model takes it at the next idle time.</summary>
         public void ElementChanged(ElementId id) { _pendingChanges.Enqueue(id); }
@@ -173,24 +173,19 @@ namespace RvtDwgAddon
     {
         public FabricationTransaction(Document document, bool readOnly, string name)
         {
-            if (Current != null)
-                throw new InvalidOperationException("A fabrication transaction is already open: " + Current.Name);
-            Document = document;
-            ReadOnly = readOnly;
-            Name = name;
-            Current = this;
+            if (_current != null)
+                throw new InvalidOperationException("A fabrication transaction is already open: " + _current._name);
+            _name = name;
+            _current = this;
         }
 
-        public static FabricationTransaction Current { get; private set; }
-
-        public Document Document { get; private set; }
-        public bool ReadOnly { get; private set; }
-        public string Name { get; private set; }
+        static FabricationTransaction _current;
+        readonly string _name;
 
         public void Dispose()
         {
-            if (Current == this)
-                Current = null;
+            if (_current == this)
+                _current = null;
         }
     }
 
@@ -288,11 +283,10 @@ namespace RvtDwgAddon.Materials
 
         public static MaterialRepositoryContext Instance { get { return _instance; } }
 
-        public bool IsBuilt { get; private set; }
+        // The stand-in engine keeps no material library, so there is nothing to build or destroy.
+        public void BuildRepository() { }
 
-        public void BuildRepository() { IsBuilt = true; }
-
-        public void DistroyRepository() { IsBuilt = false; }
+        public void DistroyRepository() { }
     }
 }
 

@@ -63,8 +63,6 @@ namespace ASControls
 
         public ASBoltControl(BoltType boltType, object owner, Autodesk.AdvanceSteel.DotNetRoots.Units.UnitsSet units)
         {
-            Kind = boltType;
-            Units = units;
             var panel = new StackPanel();
             string[] labels = { "Type", "Material", "Diameter", "Set", "Length" };
             for (int i = 0; i < _boxes.Length; i++)
@@ -74,9 +72,6 @@ namespace ASControls
             }
             Content = panel;
         }
-
-        public BoltType Kind { get; private set; }
-        public Autodesk.AdvanceSteel.DotNetRoots.Units.UnitsSet Units { get; private set; }
 
         public string Type { get { return _boxes[0].Text; } }
         public string Material { get { return _boxes[1].Text; } }

@@ -28,7 +28,6 @@ namespace Autodesk.Revit.DB
     {
         public ElementId Id { get; internal set; }
         public Document Document { get; internal set; }
-        public string Name { get; set; }
     }
 
     /// <summary>A structural member of the host model (beam, column or brace).</summary>
@@ -48,11 +47,6 @@ namespace Autodesk.Revit.DB
 
     public class XYZ
     {
-        public XYZ(double x, double y, double z) { X = x; Y = y; Z = z; }
-
-        public double X { get; private set; }
-        public double Y { get; private set; }
-        public double Z { get; private set; }
     }
 
     public class ElementSet
@@ -62,7 +56,7 @@ namespace Autodesk.Revit.DB
     public class Document
     {
         readonly Dictionary<ElementId, Element> _elements = new Dictionary<ElementId, Element>();
-        Units _units;
+        readonly Units _units;
         int _nextId = 1;
 
         public Document(string title, Units units)
@@ -100,10 +94,6 @@ namespace Autodesk.Revit.DB
 
         public Units GetUnits() { return _units; }
 
-        public void SetUnits(Units units) { _units = units; }
-
-        public void Close() { IsValidObject = false; }
-
         internal void OnTransactionCommitted(string name)
         {
             var handler = DocumentChanged;
@@ -119,8 +109,6 @@ namespace Autodesk.Revit.DB
         public int Size { get { return _documents.Count; } }
 
         public void Insert(Document document) { _documents.Add(document); }
-
-        public void Erase(Document document) { _documents.Remove(document); }
 
         public IEnumerator<Document> GetEnumerator() { return _documents.GetEnumerator(); }
 
@@ -248,8 +236,6 @@ namespace Autodesk.Revit.DB.Steel
         readonly Dictionary<Document, int> _redoStack = new Dictionary<Document, int>();
 
         public static SteelModelManager GetInstance() { return _instance; }
-
-        public IList<KeyValuePair<string, object>> UpdateRequests { get { return _updateRequests; } }
 
         public void ConnectionUpdateRequested(Document document, string connectionId, object changes)
         {

@@ -115,12 +115,12 @@ namespace Autodesk.Revit.DB.Structure
         public string ConnectionGroup { get; set; }
 
         // The images are WPF bitmaps; they are kept as object so that this class loads without WPF.
-        public object PreviewImage { get; private set; }
-        public object DetailedPreviewImage { get; private set; }
+        object _previewImage;
+        object _detailedPreviewImage;
 
-        public void SetPreviewImage(System.Windows.Media.Imaging.BitmapImage image) { PreviewImage = image; }
+        public void SetPreviewImage(System.Windows.Media.Imaging.BitmapImage image) { _previewImage = image; }
 
-        public void SetDetailedPreviewImage(System.Windows.Media.Imaging.BitmapImage image) { DetailedPreviewImage = image; }
+        public void SetDetailedPreviewImage(System.Windows.Media.Imaging.BitmapImage image) { _detailedPreviewImage = image; }
     }
 
     public interface IStructuralConnectionsProvider

@@ -32,7 +32,7 @@ namespace Autodesk.Revit.UI
         public UIDocument(Document document)
         {
             Document = document;
-            Selection = new Selection.Selection(document);
+            Selection = new Selection.Selection();
         }
 
         public Document Document { get; private set; }
@@ -231,26 +231,12 @@ namespace Autodesk.Revit.UI.Selection
         bool AllowReference(Reference reference, XYZ position);
     }
 
-    /// <summary>The user's picks, in the order the user makes them.</summary>
+    /// <summary>Picking needs the host's user; this host has none, so the prompt is printed and cancelled.</summary>
     public class Selection
     {
-        readonly Document _document;
-        readonly Queue<ElementId> _picks = new Queue<ElementId>();
-
-        public Selection(Document document) { _document = document; }
-
-        /// <summary>The host's user picks this element next.</summary>
-        public void Pick(ElementId id) { _picks.Enqueue(id); }
-
-        /// <summary>The next pick the filter allows; cancelled when the user picks no more.</summary>
         public Reference PickObject(ObjectType objectType, ISelectionFilter filter, string statusPrompt)
         {
-            while (_picks.Count > 0)
-            {
-                var element = _document.GetElement(_picks.Dequeue());
-                if (element != null && filter.AllowElement(element))
-                    return new Reference(element.Id);
-            }
+            Console.WriteLine(statusPrompt);
             throw new OperationCanceledException(statusPrompt);
         }
     }
@@ -300,12 +286,13 @@ namespace UIFramework
 
 namespace UIFrameworkServices
 {
+    /// <summary>The host's debug modes are named, separated by ';', in HOST_DEBUG_MODES.</summary>
     public static class DebugModeService
     {
-        static readonly HashSet<string> _enabled = new HashSet<string>();
-
-        public static void enableDebugMode(string name) { _enabled.Add(name); }
-
-        public static bool isDebugModeEnabled(string name) { return _enabled.Contains(name); }
+        public static bool isDebugModeEnabled(string name)
+        {
+            var modes = System.Environment.GetEnvironmentVariable("HOST_DEBUG_MODES") ?? string.Empty;
+            return System.Array.IndexOf(modes.Split(';'), name) >= 0;
+        }
     }
 }
