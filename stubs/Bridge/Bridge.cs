@@ -168,24 +168,18 @@ namespace RvtDwgAddon
         public static void PrepareDatabases() { Autodesk.AdvanceSteel.CADLink.Database.DatabaseAccess.Prepare(); }
     }
 
-    /// <summary>Opens the engine's model for reading or writing while it lives.</summary>
+    /// <summary>
+    /// Scope in which the engine's model is read or written. The stand-in engine's model is always
+    /// open, so the scope, nested or not, only marks where the model is used.
+    /// </summary>
     public class FabricationTransaction : IDisposable
     {
         public FabricationTransaction(Document document, bool readOnly, string name)
         {
-            if (_current != null)
-                throw new InvalidOperationException("A fabrication transaction is already open: " + _current._name);
-            _name = name;
-            _current = this;
         }
-
-        static FabricationTransaction _current;
-        readonly string _name;
 
         public void Dispose()
         {
-            if (_current == this)
-                _current = null;
         }
     }
 
