@@ -78,14 +78,8 @@ namespace Autodesk.Revit.UI
 
         public RevitCommandId CommandId { get; private set; }
 
+        /// <summary>Raised, with the UI application as sender, when the user runs the command.</summary>
         public event EventHandler<ExecutedEventArgs> Executed;
-
-        internal void Execute(UIApplication application)
-        {
-            var handler = Executed;
-            if (handler != null)
-                handler(application, new ExecutedEventArgs(CommandId));
-        }
     }
 
     /// <summary>The host as an add-in sees it at startup, and the host's own loading of add-ins.</summary>
@@ -215,9 +209,6 @@ namespace Autodesk.Revit.UI.Events
 
     public class ExecutedEventArgs : EventArgs
     {
-        public ExecutedEventArgs(RevitCommandId commandId) { CommandId = commandId; }
-
-        public RevitCommandId CommandId { get; private set; }
     }
 }
 
