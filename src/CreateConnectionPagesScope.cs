@@ -14,6 +14,6 @@ namespace RvtSteelConnectionsUI
     public CreateConnectionPagesScope() { IsCreatingPages = true; }
     ~CreateConnectionPagesScope() { Dispose(); }
 
-    public void Dispose()  { IsCreatingPages = false; }
+    public void Dispose()  { IsCreatingPages = false; GC.SuppressFinalize(this); }
   }
 }

@@ -395,8 +395,8 @@ namespace RvtSteelConnectionsUI
                             string dataValue = item.Value;
                             int length = dataValue.Length;
                             // The first letter holds the type: "i" int, "d" double, "s" string;
-                            // any other letter leaves the value null.
-                            string type = dataValue.Substring(0, 1);
+                            // any other letter, or an empty value, leaves the value null.
+                            string type = length > 0 ? dataValue.Substring(0, 1) : string.Empty;
                             object value = null;
                             if (string.Compare(type, "i") == 0)
                             {

@@ -112,7 +112,7 @@ namespace RvtSteelConnectionsUI
         // by disposing CreateConnectionPagesScopeObj.
         using (CreateConnectionPagesScope CreateConnectionPagesScopeObj = new CreateConnectionPagesScope())
         {
-          // The repository is destroyed either in the invalid branch below or in CloseDialog.
+          // The repository is destroyed in the invalid branch below, on failure, or in CloseDialog.
           MaterialRepositoryContext.Instance.BuildRepository();
           _jointDialog = new JointDialog(this, _doc);
 
@@ -162,7 +162,11 @@ namespace RvtSteelConnectionsUI
       }
       catch (Exception)
       {
-        // Any failure while opening resets the editing marker.
+        // Any failure while opening resets the editing marker, unregisters the UI and destroys
+        // the repository, as the invalid branch does.
+        if (ModelessUIManager != null)
+          ModelessUIManager.UnregisterUI(ModelessID);
+        MaterialRepositoryContext.Instance.DistroyRepository();
         SteelAttDocument attachments = SteelModelManager.Instance.GetAttachments(_doc);
         if (attachments != null)
           attachments.ConnectionBeingEditedNow = Guid.Empty;

@@ -33,15 +33,17 @@ namespace RvtSteelConnectionsUI.Tests
         }
 
         [Fact]
-        public void AnUnknownTypeLetterGivesNull()
+        public void AnUnknownTypeLetterOrAnEmptyValueGivesNull()
         {
             var journal = new Dictionary<string, string>
             {
                 { "SteelConnectionJoint#Gap#0", "x12" },
                 { "SteelConnectionJoint#BoltCount#0", "i3" },
+                { "SteelConnectionJoint#Flipped#0", "" },
             };
             var set = new Journaling(new ExternalCommandData(null, journal)).FillConnectionParameters().Single();
             Assert.Null(set.Filer.ReadItem("Gap"));
+            Assert.Null(set.Filer.ReadItem("Flipped"));
             Assert.Equal(3, set.Filer.ReadItem("BoltCount"));
         }
     }
