@@ -12,10 +12,7 @@ using System.Windows;
 using PropertiesFramework;
 using PF = PropertiesFramework;
 using System.Windows.Controls;
-using Autodesk.AdvanceSteel.ASSettings;
 using ASControls;
-using Autodesk.AdvanceSteel.CADLink.Database;
-using Autodesk.AdvanceSteel.Geometry;
 using Autodesk.Revit.DB;
 using System.Data;
 
