@@ -60,7 +60,7 @@ namespace RvtSteelConnectionsUI
 
             if (ix > -1)
             {
-                string assemblyName = args.Name.Substring(0, ix) as string;
+                string assemblyName = args.Name.Substring(0, ix);
 
                 string candidate = System.IO.Path.Combine(_path, assemblyName + ".dll");
 

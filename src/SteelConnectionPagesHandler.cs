@@ -80,8 +80,8 @@ namespace RvtSteelConnectionsUI
         Element element = _doc.GetElement(_connectionId);
         if (element != null && element is Autodesk.Revit.DB.Structure.StructuralConnectionHandler)
         {
-          Autodesk.Revit.DB.Structure.StructuralConnectionHandler structturalConnHandle = (element as Autodesk.Revit.DB.Structure.StructuralConnectionHandler).To<Autodesk.Revit.DB.Structure.StructuralConnectionHandler>();
-          return structturalConnHandle;
+          Autodesk.Revit.DB.Structure.StructuralConnectionHandler structuralConnHandle = element.To<Autodesk.Revit.DB.Structure.StructuralConnectionHandler>();
+          return structuralConnHandle;
         }
 
         return null;
