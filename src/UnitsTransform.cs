@@ -53,25 +53,25 @@ namespace RvtSteelConnectionsUI
             //Item3 = default AS representation to be set
             //Item4 = default AS precision (if not available in conversion)
             //Item5 = Revit format options from which unit, representation and precision are read
-            var doakeys = new Groups<Unit.eUnitType, Unit.eSystemUnits, Unit.eSystemRepresentation, Unit.eUnitsPrecision, FormatOptions>();
+            var unitRows = new Groups<Unit.eUnitType, Unit.eSystemUnits, Unit.eSystemRepresentation, Unit.eUnitsPrecision, FormatOptions>();
             // Each row pairs an engine unit type with the Revit format options of the matching
             // quantity. The row order matters for the index check in the loop below.
-            doakeys.AddItem(Unit.eUnitType.kSectionModulus,  Unit.eSystemUnits.kSectionModulusInch,    Unit.eSystemRepresentation.kVolumeImperial,          Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Section_Modulus));
-            doakeys.AddItem(Unit.eUnitType.kMomentOfInertia, Unit.eSystemUnits.kMomentOfInertiaInch,   Unit.eSystemRepresentation.kMomentOfInertiaImperial, Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Moment_of_Inertia));
+            unitRows.AddItem(Unit.eUnitType.kSectionModulus,  Unit.eSystemUnits.kSectionModulusInch,    Unit.eSystemRepresentation.kVolumeImperial,          Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Section_Modulus));
+            unitRows.AddItem(Unit.eUnitType.kMomentOfInertia, Unit.eSystemUnits.kMomentOfInertiaInch,   Unit.eSystemRepresentation.kMomentOfInertiaImperial, Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Moment_of_Inertia));
             // The kNull row and the kDistance row both read the length format options, so both
             // engine entries get the same length settings.
-            doakeys.AddItem(Unit.eUnitType.kNull,            Unit.eSystemUnits.kDistanceFeet,          Unit.eSystemRepresentation.kDistanceArchitectural,   Unit.eUnitsPrecision.kDistanceArchitectural000, docUnits.GetFormatOptions(UnitType.UT_Length));
-            doakeys.AddItem(Unit.eUnitType.kDistance,        Unit.eSystemUnits.kDistanceFeet,          Unit.eSystemRepresentation.kDistanceArchitectural,   Unit.eUnitsPrecision.kDistanceArchitectural000, docUnits.GetFormatOptions(UnitType.UT_Length));
-            doakeys.AddItem(Unit.eUnitType.kArea,            Unit.eSystemUnits.kAreaSquareInch,        Unit.eSystemRepresentation.kAreaImperial,            Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Area));
-            doakeys.AddItem(Unit.eUnitType.kVolume,          Unit.eSystemUnits.kVolumeCubicInch,       Unit.eSystemRepresentation.kVolumeImperial,          Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Volume));
-            doakeys.AddItem(Unit.eUnitType.kAngle,           Unit.eSystemUnits.kAngleDegree,           Unit.eSystemRepresentation.kAngleDecimal,            Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Angle));
-            doakeys.AddItem(Unit.eUnitType.kForce,           Unit.eSystemUnits.kForceKip,              Unit.eSystemRepresentation.kReal,                    Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Force));
-            doakeys.AddItem(Unit.eUnitType.kMoment,          Unit.eSystemUnits.kMomentKipFoot,         Unit.eSystemRepresentation.kReal,                    Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Moment));
-            doakeys.AddItem(Unit.eUnitType.kStress,          Unit.eSystemUnits.kStressKiloNewtonPerSquareCentimeter, Unit.eSystemRepresentation.kReal,      Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Stress));
+            unitRows.AddItem(Unit.eUnitType.kNull,            Unit.eSystemUnits.kDistanceFeet,          Unit.eSystemRepresentation.kDistanceArchitectural,   Unit.eUnitsPrecision.kDistanceArchitectural000, docUnits.GetFormatOptions(UnitType.UT_Length));
+            unitRows.AddItem(Unit.eUnitType.kDistance,        Unit.eSystemUnits.kDistanceFeet,          Unit.eSystemRepresentation.kDistanceArchitectural,   Unit.eUnitsPrecision.kDistanceArchitectural000, docUnits.GetFormatOptions(UnitType.UT_Length));
+            unitRows.AddItem(Unit.eUnitType.kArea,            Unit.eSystemUnits.kAreaSquareInch,        Unit.eSystemRepresentation.kAreaImperial,            Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Area));
+            unitRows.AddItem(Unit.eUnitType.kVolume,          Unit.eSystemUnits.kVolumeCubicInch,       Unit.eSystemRepresentation.kVolumeImperial,          Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Volume));
+            unitRows.AddItem(Unit.eUnitType.kAngle,           Unit.eSystemUnits.kAngleDegree,           Unit.eSystemRepresentation.kAngleDecimal,            Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Angle));
+            unitRows.AddItem(Unit.eUnitType.kForce,           Unit.eSystemUnits.kForceKip,              Unit.eSystemRepresentation.kReal,                    Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Force));
+            unitRows.AddItem(Unit.eUnitType.kMoment,          Unit.eSystemUnits.kMomentKipFoot,         Unit.eSystemRepresentation.kReal,                    Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Moment));
+            unitRows.AddItem(Unit.eUnitType.kStress,          Unit.eSystemUnits.kStressKiloNewtonPerSquareCentimeter, Unit.eSystemRepresentation.kReal,      Unit.eUnitsPrecision.kDistanceMetric00,         docUnits.GetFormatOptions(UnitType.UT_Stress));
             // One engine unit is set for each row, in row order.
-            for (int n = 0; n < doakeys.Count; n++)
+            for (int n = 0; n < unitRows.Count; n++)
             {
-                var key = doakeys[n];
+                var key = unitRows[n];
                 Unit unit = new Unit();
                 // The defaults are loaded into the unit first, so GetASUnit reads them back as its
                 // starting values before looking up the document's settings.
